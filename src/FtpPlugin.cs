@@ -1,7 +1,7 @@
-using Primayer;
-using Primayer.Communications.FTP;
-using Primayer.Utilities;
-using PrimeWorks.PlugIn;
+using Valmebex;
+using Valmebex.Communications.FTP;
+using Valmebex.Utilities;
+using DalleRex.PlugIn;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Drawing;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
-using Primayer.Communications.FTP.Storage;
+using Valmebex.Communications.FTP.Storage;
 
 
 namespace FtpPlugin
@@ -47,14 +47,14 @@ namespace FtpPlugin
 
         #region Event Handlers
 
-        private void m_FtpManager_MessageLog(PrimayerFtp.MessageLogSession session, FtpClientSettings settings, FtpClient.MessageState state, DateTime dt, string message)
+        private void m_FtpManager_MessageLog(ValmebexFtp.MessageLogSession session, FtpClientSettings settings, FtpClient.MessageState state, DateTime dt, string message)
         {
             m_FtpLog.Add(settings, session, state, dt, message);
         }
 
         #endregion
 
-        private void m_FtpManager_FileReceived(object sender, PrimayerFtpStorage file)
+        private void m_FtpManager_FileReceived(object sender, ValmebexFtpStorage file)
         {
             // The file object is locked while its cache, error and details are read and handed on,
             // so no other thread holding the same lock can change it part way through.
@@ -70,18 +70,18 @@ namespace FtpPlugin
                 Host.Message(file.FullPath + " " + Language.srReceived);
                 // The prefix stays empty for every type except Alarm and AlarmClear.
                 string strPreIdentifier="";
-                PrimeWorks.CommonData.FTPMessage.FtpDataType fileDataType = GetFileDataType(file.FullPath);
-                if (fileDataType == PrimeWorks.CommonData.FTPMessage.FtpDataType.Alarm)
+                DalleRex.Data.FTPMessage.FtpDataType fileDataType = GetFileDataType(file.FullPath);
+                if (fileDataType == DalleRex.Data.FTPMessage.FtpDataType.Alarm)
                 {
                    
                         strPreIdentifier = "ALARM";
                 }
-                else if (fileDataType == PrimeWorks.CommonData.FTPMessage.FtpDataType.AlarmClear)
+                else if (fileDataType == DalleRex.Data.FTPMessage.FtpDataType.AlarmClear)
                 {
                   
                         strPreIdentifier = "ALMCLR";
                 }
-                PrimeWorks.CommonData.FTPMessage message = new PrimeWorks.CommonData.FTPMessage(file.SerialNumberFolder, file.GetData(), file.LoggerTypeFolder, fileDataType, file.FullPath, file.DestinationFullPath, strPreIdentifier);
+                DalleRex.Data.FTPMessage message = new DalleRex.Data.FTPMessage(file.SerialNumberFolder, file.GetData(), file.LoggerTypeFolder, fileDataType, file.FullPath, file.DestinationFullPath, strPreIdentifier);
                 message.Details = file.Details;
                 PlugCmd cmd = new PlugCmd(this, "", "newftpfile", message);
                 // The host gets the file through the "newftpfile" command. The plugin keeps no
@@ -148,15 +148,15 @@ namespace FtpPlugin
         /// so a path holding both words is sorted as Alarm. Matching ignores case, and a path
         /// matching none of the words gives Invalid.
         /// </summary>
-        private PrimeWorks.CommonData.FTPMessage.FtpDataType GetFileDataType(string fullPath)
+        private DalleRex.Data.FTPMessage.FtpDataType GetFileDataType(string fullPath)
         {
-            if (fullPath.ToLower().Contains("logdata".ToLower())) return PrimeWorks.CommonData.FTPMessage.FtpDataType.LogData;
+            if (fullPath.ToLower().Contains("logdata".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.LogData;
 
-            if (fullPath.ToLower().Contains("ALARM".ToLower()) || fullPath.ToLower().Contains("ALMECO".ToLower())) return PrimeWorks.CommonData.FTPMessage.FtpDataType.Alarm;
+            if (fullPath.ToLower().Contains("ALARM".ToLower()) || fullPath.ToLower().Contains("ALMECO".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.Alarm;
 
-            if (fullPath.ToLower().Contains("ALMCLR".ToLower())) return PrimeWorks.CommonData.FTPMessage.FtpDataType.AlarmClear;
-            if (fullPath.ToLower().Contains("CMD".ToLower())) return PrimeWorks.CommonData.FTPMessage.FtpDataType.Command;
-            return PrimeWorks.CommonData.FTPMessage.FtpDataType.Invalid;
+            if (fullPath.ToLower().Contains("ALMCLR".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.AlarmClear;
+            if (fullPath.ToLower().Contains("CMD".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.Command;
+            return DalleRex.Data.FTPMessage.FtpDataType.Invalid;
         }
 
         private void PostInitAll()
@@ -179,7 +179,7 @@ namespace FtpPlugin
                 btnCheckMessages.ImageIndex = 0;
                 btnCheckMessages.ToolTipText = Language.srFtpDownloadTooltip;
 
-                m_Toolbar = new PrimeWorks.PlugIn.PWToolBar();
+                m_Toolbar = new DalleRex.PlugIn.PWToolBar();
                 m_Toolbar.Width = 100;
                 m_Toolbar.Name = "FtpDownloadBar";
                 m_Toolbar.Items.Add(btnCheckMessages);
@@ -263,12 +263,12 @@ namespace FtpPlugin
                 if (arg.ToUpper() == "-DEV")
                 {
                     m_IsDevMode = true;
-                    m_FtpManager.MessageLog += new PrimayerFtp.MessageLog(m_FtpManager_MessageLog);
+                    m_FtpManager.MessageLog += new ValmebexFtp.MessageLog(m_FtpManager_MessageLog);
                     break;
                 }
             }
-            m_FtpManager.NewFileReceived += new PrimayerFtp.FileReceivedEventHandler(m_FtpManager_FileReceived);
-            m_FtpManager.ErrorOccurred += new PrimayerFtp.ErrorOccurredEventHandler(m_FtpManager_ErrorOccurred);
+            m_FtpManager.NewFileReceived += new ValmebexFtp.FileReceivedEventHandler(m_FtpManager_FileReceived);
+            m_FtpManager.ErrorOccurred += new ValmebexFtp.ErrorOccurredEventHandler(m_FtpManager_ErrorOccurred);
         }
 
         public void Term()
@@ -276,11 +276,11 @@ namespace FtpPlugin
             m_FtpManager.Shutdown();
             // A new delegate for the same target and method removes the handler that was added
             // earlier.
-            m_FtpManager.NewFileReceived -= new PrimayerFtp.FileReceivedEventHandler(m_FtpManager_FileReceived);
-            m_FtpManager.ErrorOccurred -= new PrimayerFtp.ErrorOccurredEventHandler(m_FtpManager_ErrorOccurred);
+            m_FtpManager.NewFileReceived -= new ValmebexFtp.FileReceivedEventHandler(m_FtpManager_FileReceived);
+            m_FtpManager.ErrorOccurred -= new ValmebexFtp.ErrorOccurredEventHandler(m_FtpManager_ErrorOccurred);
             if (m_IsDevMode == true)
             {
-                m_FtpManager.MessageLog -= new PrimayerFtp.MessageLog(m_FtpManager_MessageLog);
+                m_FtpManager.MessageLog -= new ValmebexFtp.MessageLog(m_FtpManager_MessageLog);
             }
         }
 
@@ -312,7 +312,7 @@ namespace FtpPlugin
                         Uri uri = (Uri)args[0];
                         NetworkCredential nc = (NetworkCredential)args[1];
                         string folder = (string)args[2];
-                        List<PrimeWorks.CommonData.FTPMessage> data = (List<PrimeWorks.CommonData.FTPMessage>)args[3];
+                        List<DalleRex.Data.FTPMessage> data = (List<DalleRex.Data.FTPMessage>)args[3];
 
 
 
@@ -388,7 +388,7 @@ namespace FtpPlugin
             get { return null; }
         }
 
-        public PWContextMenuItem[] ContextMenuItems(string a_strLoggerFamily, PrimeWorks.CommonData.PWObject objPWObject)
+        public PWContextMenuItem[] ContextMenuItems(string a_strLoggerFamily, DalleRex.Data.PWObject objPWObject)
         {
             return null;
         }
