@@ -442,6 +442,8 @@ namespace FtpPlugin
             // Closing the form counts as a cancel, so any running download is stopped and pending
             // failures are listed.
             ManualDownloadFinished(false);
+            m_ftpManager.ManualDownloadFileReceived -= new Valmebex.Communications.FTP.ValmebexFtp.ManualDownloadFileReceivedEventHandler(m_ftpManager_ManualDownloadFileReceived);
+            m_ftpManager.FilesToDownload -= new Valmebex.Communications.FTP.FtpDownload.FilesToDownloadEventHandler(m_ftpManager_FilesToDownload);
             if (m_Diagnosticsfrm != null)
                 m_Diagnosticsfrm.Dispose();
 
