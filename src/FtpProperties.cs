@@ -1,5 +1,5 @@
+using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Windows.Forms;
 using DalleRex.PlugIn;
 using Valmebex.Communications.FTP;
@@ -10,16 +10,15 @@ namespace FtpPlugin
     public class FtpProperties : UserControl
     {
         private FtpSettings m_FtpSettings;
-        private BindingList<FtpClientSettings> m_Servers;
 
         public FtpProperties(FtpSettings a_FtpSettings, FtpManager a_FtpManager, IPlugBI a_SourcePlugIn)
         {
             InitializeComponent();
             m_FtpSettings = a_FtpSettings;
-            m_Servers = new BindingList<FtpClientSettings>(new List<FtpClientSettings>(a_FtpSettings.ClientSettings));
             chkEnabled.Checked = a_FtpSettings.IsEnabled;
             nudInterval.Value = a_FtpSettings.Interval;
-            dgvServers.DataSource = m_Servers;
+            foreach (FtpClientSettings server in a_FtpSettings.ClientSettings)
+                dgvServers.Rows.Add(server.ServerName, server.Port, server.UserName, server.Password);
         }
 
         /// <summary>The settings as edited on the page.</summary>
@@ -30,7 +29,12 @@ namespace FtpPlugin
                 dgvServers.EndEdit();
                 m_FtpSettings.IsEnabled = chkEnabled.Checked;
                 m_FtpSettings.Interval = (int)nudInterval.Value;
-                m_FtpSettings.ClientSettings = new List<FtpClientSettings>(m_Servers);
+                m_FtpSettings.ClientSettings = new List<FtpClientSettings>();
+                foreach (DataGridViewRow row in dgvServers.Rows)
+                {
+                    if (!row.IsNewRow)
+                        m_FtpSettings.ClientSettings.Add(new FtpClientSettings { ServerName = (string)row.Cells[0].Value, Port = Convert.ToInt32(row.Cells[1].Value), UserName = (string)row.Cells[2].Value, Password = (string)row.Cells[3].Value });
+                }
                 return m_FtpSettings;
             }
         }
@@ -42,6 +46,10 @@ namespace FtpPlugin
             this.nudInterval = new System.Windows.Forms.NumericUpDown();
             this.lblServers = new System.Windows.Forms.Label();
             this.dgvServers = new System.Windows.Forms.DataGridView();
+            this.colServerName = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPort = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colUserName = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.colPassword = new System.Windows.Forms.DataGridViewTextBoxColumn();
             ((System.ComponentModel.ISupportInitialize)(this.nudInterval)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgvServers)).BeginInit();
             this.SuspendLayout();
@@ -80,9 +88,34 @@ namespace FtpPlugin
             this.dgvServers.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
+            this.dgvServers.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.colServerName,
+            this.colPort,
+            this.colUserName,
+            this.colPassword});
             this.dgvServers.Location = new System.Drawing.Point(8, 92);
             this.dgvServers.Name = "dgvServers";
             this.dgvServers.Size = new System.Drawing.Size(464, 200);
+            // 
+            // colServerName
+            // 
+            this.colServerName.HeaderText = "Server address";
+            this.colServerName.Name = "colServerName";
+            // 
+            // colPort
+            // 
+            this.colPort.HeaderText = "Port";
+            this.colPort.Name = "colPort";
+            // 
+            // colUserName
+            // 
+            this.colUserName.HeaderText = "User name";
+            this.colUserName.Name = "colUserName";
+            // 
+            // colPassword
+            // 
+            this.colPassword.HeaderText = "Password";
+            this.colPassword.Name = "colPassword";
             // 
             // FtpProperties
             // 
@@ -104,5 +137,9 @@ namespace FtpPlugin
         private NumericUpDown nudInterval;
         private Label lblServers;
         private DataGridView dgvServers;
+        private DataGridViewTextBoxColumn colServerName;
+        private DataGridViewTextBoxColumn colPort;
+        private DataGridViewTextBoxColumn colUserName;
+        private DataGridViewTextBoxColumn colPassword;
     }
 }
