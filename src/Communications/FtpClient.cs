@@ -31,6 +31,12 @@ namespace Valmebex.Communications.FTP
             return path.TrimEnd('/') + "/" + name;
         }
 
+        /// <summary>The folder that a logger's fetched files are moved to: /&lt;type&gt;/&lt;archive folder&gt;/&lt;serial number&gt;.</summary>
+        internal static string ArchiveFolder(string loggerType, string serialNumber)
+        {
+            return PathCombine(PathCombine("/" + loggerType, FtpManager.FtpSystemFolders[0]), serialNumber);
+        }
+
         public void Connect()
         {
             lock (m_Client)
@@ -54,7 +60,7 @@ namespace Valmebex.Communications.FTP
         /// </summary>
         public void Fetch(ValmebexFtpStorage file)
         {
-            string archive = PathCombine(PathCombine("/" + file.LoggerTypeFolder, FtpManager.FtpSystemFolders[0]), file.SerialNumberFolder);
+            string archive = ArchiveFolder(file.LoggerTypeFolder, file.SerialNumberFolder);
             try
             {
                 byte[] data;

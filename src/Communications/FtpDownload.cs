@@ -78,8 +78,7 @@ namespace Valmebex.Communications.FTP
                 List<ValmebexFtpStorage> files = new List<ValmebexFtpStorage>();
                 foreach (string serial in serialNumbers)
                 {
-                    string archive = FtpClient.PathCombine(FtpClient.PathCombine(loggerType, FtpManager.FtpSystemFolders[0]), serial);
-                    foreach (string folder in new string[] { FtpClient.PathCombine(loggerType, serial), archive })
+                    foreach (string folder in new string[] { FtpClient.PathCombine(loggerType, serial), FtpClient.ArchiveFolder(loggerType, serial) })
                         files.AddRange(ListDownloadDirectory(folder).FindAll(delegate (ValmebexFtpStorage file)
                         {
                             return !file.IsDirectory && file.Modified >= start && file.Modified <= end;
