@@ -102,7 +102,12 @@ namespace FtpPluginTests
                 Assert.True(WaitFor(() => tree.Nodes.Count == 2 && serials.Items.Count > 0));
                 Assert.Equal(new[] { "TypeA", "TypeB" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.Equal(new[] { "S1" }, serials.Items.Cast<ListViewItem>().Select(i => i.Text));
+                form.Close();
             }
+            // A closed window gets no more download events: a later manual download still reaches the host.
+            Manager.FtpDownload.ConnectForManualDownload(Server());
+            Manager.FtpDownload.ManualDownload("TypeA", new List<string> { "S0" }, DateTime.MinValue, DateTime.MaxValue);
+            Assert.True(WaitFor(() => Host.Files.Exists(f => f.SerialNumber == "S0")));
         }
 
         [Fact]
