@@ -96,9 +96,10 @@ namespace FtpPlugin
                 {
                     loadThread = new Thread(new ParameterizedThreadStart(LoadLoggerTypes));
                     loadThread.Name = "Load Tree Items";
-                    // The listing starts from the folder name "". Each refresh starts a new thread
-                    // and keeps only the latest in loadThread.
+                    // The listing starts from the folder name "". Each refresh starts a new thread,
+                    // and every one is kept in loadThreads so that closing the form aborts them all.
                     loadThread.Start("");
+                    loadThreads.Add(loadThread);
                 }
             }
         }
@@ -128,6 +129,7 @@ namespace FtpPlugin
                 loadThread.Name = "LoadItems";
                 // The Tag holds the FtpStorage that LoadLoggerTypes attached to the node.
                 loadThread.Start((treeLoggerTypes.SelectedNode.Tag as FtpStorage).FullPath);
+                loadThreads.Add(loadThread);
             }
         }
 
@@ -138,7 +140,7 @@ namespace FtpPlugin
                 LoadTreeViewDelegate d = new LoadTreeViewDelegate(LoadTreeView);
                 this.BeginInvoke(d, new object[] { items, enable });
             }
-            else
+            else if (!this.IsDisposed)
             {
                 //Tree Nodes
                 treeLoggerTypes.Nodes.Clear();
@@ -451,8 +453,8 @@ namespace FtpPlugin
             if (cmbServer.SelectedItem != null)
                 m_ftpManager.FtpDownload.CloseManualDownload();
 
-            if (loadThread != null)
-                loadThread.Abort();
+            foreach (Thread thread in loadThreads)
+                thread.Abort();
         }
 
         private void btnDownloadNewData_Click(object sender, EventArgs e)
@@ -739,6 +741,7 @@ namespace FtpPlugin
 		private FtpSettings m_FtpSettings;
 		private FtpManager m_ftpManager;
         private Thread loadThread;
+        private List<Thread> loadThreads = new List<Thread>();
         private IPlugBI m_SourcePlugIn;
         private bool m_IsDevMode;
         private DiagnosticsFrm m_Diagnosticsfrm;
