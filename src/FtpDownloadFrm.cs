@@ -305,6 +305,7 @@ namespace FtpPlugin
 					m_ftpManager.FtpDownload.ManualDownload(treeLoggerTypes.SelectedNode.Text, loggerSerialNumbers, startDate, endDate);
 					
 				}
+				downloadFrm.Dispose();
 			}
 			else
 				MessageBox.Show(Language.srNoDataSelected);
@@ -337,6 +338,7 @@ namespace FtpPlugin
                 Valmebex.Utilities.ListMsgBox errorList = new Valmebex.Utilities.ListMsgBox(error, Language.srDownloadingFiles);
                 // The error list is shown non-modally, owned by this form.
                 errorList.Show(this);
+                m_ManualErrors.Clear();
             }
             //Clear Progress Bar
             ManualDownloadState(false);
