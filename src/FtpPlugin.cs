@@ -117,7 +117,7 @@ namespace FtpPlugin
 
         public FtpPlugin()
         {
-            // This handler covers the whole application domain, not just this plugin.
+            // This handler covers the whole application domain, not just this plugin, until Term.
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             m_FtpSettings = new FtpSettings();
             m_FtpManager = new FtpManager(m_FtpSettings.Interval, m_FtpSettings.ClientSettings);
@@ -276,6 +276,7 @@ namespace FtpPlugin
             m_FtpManager.Shutdown();
             // A new delegate for the same target and method removes the handler that was added
             // earlier.
+            AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
             m_FtpManager.NewFileReceived -= new ValmebexFtp.FileReceivedEventHandler(m_FtpManager_FileReceived);
             m_FtpManager.ErrorOccurred -= new ValmebexFtp.ErrorOccurredEventHandler(m_FtpManager_ErrorOccurred);
             if (m_IsDevMode == true)
