@@ -64,7 +64,7 @@ namespace FtpPlugin
                 // empty file with no error is still passed to the host.
                 if (file.Cache.Length == 0 && file.Error != null)
                 {
-                   Host.WarningMessage(file.FullPath + " " + Language.srReceived + " " + (file.Error?.ToString() == null ? string.Empty : file.Error.Message));
+                   Host.WarningMessage(file.FullPath + " " + Language.srReceived + " " + file.Error.Message);
                    return;
                 }
                 Host.Message(file.FullPath + " " + Language.srReceived);
@@ -150,12 +150,12 @@ namespace FtpPlugin
         /// </summary>
         private DalleRex.Data.FTPMessage.FtpDataType GetFileDataType(string fullPath)
         {
-            if (fullPath.ToLower().Contains("logdata".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.LogData;
+            if (fullPath.ToLower().Contains("logdata")) return DalleRex.Data.FTPMessage.FtpDataType.LogData;
 
-            if (fullPath.ToLower().Contains("ALARM".ToLower()) || fullPath.ToLower().Contains("ALMECO".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.Alarm;
+            if (fullPath.ToLower().Contains("alarm") || fullPath.ToLower().Contains("almeco")) return DalleRex.Data.FTPMessage.FtpDataType.Alarm;
 
-            if (fullPath.ToLower().Contains("ALMCLR".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.AlarmClear;
-            if (fullPath.ToLower().Contains("CMD".ToLower())) return DalleRex.Data.FTPMessage.FtpDataType.Command;
+            if (fullPath.ToLower().Contains("almclr")) return DalleRex.Data.FTPMessage.FtpDataType.AlarmClear;
+            if (fullPath.ToLower().Contains("cmd")) return DalleRex.Data.FTPMessage.FtpDataType.Command;
             return DalleRex.Data.FTPMessage.FtpDataType.Invalid;
         }
 
@@ -210,7 +210,7 @@ namespace FtpPlugin
             if (Host != null)
             {
                 PlugCmd cmd = new PlugCmd(this, "", "getftpnames", null);
-                ArrayList cmds = new ArrayList();
+                ArrayList cmds;
                 Host.ExecuteReturn(cmd, out cmds);
 
                 foreach (PlugCmd c in cmds)
@@ -317,8 +317,7 @@ namespace FtpPlugin
 
 
 
-                        var match = FtpManager.FindServer(uri, nc, m_FtpSettings.ClientSettings);
-                        bRtn = m_FtpManager.Upload((FtpClientSettings)match, data, folder);
+                        bRtn = m_FtpManager.Upload(FtpManager.FindServer(uri, nc, m_FtpSettings.ClientSettings), data, folder);
                     }
                     break;
             }
