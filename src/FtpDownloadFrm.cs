@@ -106,9 +106,9 @@ namespace FtpPlugin
 
         private void treeLoggerTypes_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            foreach (var item in lsvFileDetails.SelectedItems)
+            foreach (ListViewItem item in lsvFileDetails.SelectedItems)
             {
-                ((ListViewItem)item).Selected = false;
+                item.Selected = false;
             }
 
             // Selections are cleared above, so this leaves the button disabled unless an item is
@@ -263,7 +263,7 @@ namespace FtpPlugin
 
         private void btnDownload_Click(object sender, EventArgs e)
         {
-            ListView.SelectedListViewItemCollection item = lsvFileDetails.SelectedItems;
+            ListView.SelectedListViewItemCollection selectedItems = lsvFileDetails.SelectedItems;
 			bool readAll = chkReadAll.Checked;
 
 			//Always load from the start of the day to the end of the day
@@ -273,20 +273,20 @@ namespace FtpPlugin
 			// pickers show the adjusted values afterwards.
 			dtpEnd.Value = new DateTime(dtpEnd.Value.Year, dtpEnd.Value.Month, dtpEnd.Value.Day, 23, 59, 59);
 
-			if (item.Count > 0)
+			if (selectedItems.Count > 0)
 			{
 				FtpDownloadDialog downloadFrm;
 				if (!readAll)
-					downloadFrm = new FtpDownloadDialog(this.treeLoggerTypes.SelectedNode.Text, item, dtpStart.Value, dtpEnd.Value);
+					downloadFrm = new FtpDownloadDialog(this.treeLoggerTypes.SelectedNode.Text, selectedItems, dtpStart.Value, dtpEnd.Value);
 				else
-					downloadFrm = new FtpDownloadDialog(this.treeLoggerTypes.SelectedNode.Text, item, readAll);
+					downloadFrm = new FtpDownloadDialog(this.treeLoggerTypes.SelectedNode.Text, selectedItems, readAll);
 
 				// The download only starts if the user confirms the dialog.
 				if (downloadFrm.ShowDialog(this) == DialogResult.OK)
 				{
                     lblStatus.Text = Language.srDownloadingFiles;
 					List<string> loggerSerialNumbers = new List<string>();
-					foreach (ListViewItem itm in item)
+					foreach (ListViewItem itm in selectedItems)
 					{
 						loggerSerialNumbers.Add(itm.Text);
 					}
@@ -355,7 +355,6 @@ namespace FtpPlugin
 
             this.lblStatus.Visible = isDownloading;
             this.prgStatus.Visible = isDownloading;
-            this.lblStatusCaption.Visible = isDownloading;
             this.lblStatusCaption.Visible = isDownloading;
         }
 
